@@ -23,6 +23,14 @@ namespace AppDramevex
                     Title = "Calculadora" //Aplicar títulos en cada página para navegar por páginas
                 }); //Cambia el texto de la siguiente vista
             };
+            btnToPage1.Clicked += (sender, e) =>
+            {
+                // Page1 throws on a null bib, so an empty entry opens an empty one.
+                Navigation.PushAsync(new Page1(txtDorsal.Text ?? "")
+                {
+                    Title = "Dorsal"
+                });
+            };
         }
     }
 }

@@ -52,6 +52,39 @@ namespace AppDramevex.Tests
             Assert.IsType<MainPage>(host.CurrentPage);
         }
 
+        Label OpenDorsal(string bib)
+        {
+            host.Tap("txtDorsal");
+            host.Type(bib);
+            host.Tap("Dorsal");
+            return host.CurrentPage.FindByName<Label>("DorsalPag1");
+        }
+
+        [Fact]
+        public void DorsalOpensTheBibAndBackReturns()
+        {
+            var bib = OpenDorsal("7");
+            Assert.IsType<Page1>(host.CurrentPage);
+            Assert.Equal("Dorsal", host.CurrentPage.Title);
+            Assert.Equal("7", bib.Text);
+            Assert.Equal(47, bib.TranslationX);
+
+            host.Back();
+            Assert.IsType<MainPage>(host.CurrentPage);
+        }
+
+        [Theory]
+        [InlineData("", 45)]
+        [InlineData("12", 40)]
+        [InlineData("123", 33)]
+        [InlineData("1234", 45)]
+        public void BibIsPlacedByItsLength(string number, double translationX)
+        {
+            var bib = OpenDorsal(number);
+            Assert.Equal(number, bib.Text);
+            Assert.Equal(translationX, bib.TranslationX);
+        }
+
         [Fact]
         public void TimeIsExpandedAndFocusMovesOn()
         {
