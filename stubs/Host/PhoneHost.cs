@@ -126,6 +126,15 @@ namespace AppDramevex.Host
             if (shownPages.Add(page))
             {
                 foreach (var view in Views(page)) { view.FocusChangeRequested += OnFocusChangeRequested; }
+                // As on Android, a text that the app sets puts the cursor at its end in the focused
+                // Entry and at its start in any other; a keystroke then moves it on.
+                foreach (var entry in Views(page).OfType<Entry>())
+                {
+                    entry.TextChanged += (sender, e) => {
+                        entry.CursorPosition = entry == focused ? entry.Text.Length : 0;
+                        entry.SelectionLength = 0;
+                    };
+                }
             }
             page.IsPlatformEnabled = true;
         }
