@@ -239,27 +239,36 @@ namespace AppDramevex
 
             // Any format error below reports the general message.
             c_Err = 0;
-            if (Salida.Text.Substring(2, 1) != ":" || Salida.Text.Substring(5, 1) != ":")
-            {
-                MensajeError();
-                Salida.Focus();
-                return;
-            }
-
-            if (Llegada.Text.Substring(2, 1) != ":" || Llegada.Text.Substring(5, 1) != ":")
-            {
-                MensajeError();
-                Llegada.Focus();
-                return;
-            }
-
-
             int ind = 0;
-            TimeSpan s = TimeSpan.Parse(Salida.Text);
-            TimeSpan l = TimeSpan.Parse(Llegada.Text);
+            TimeSpan s, l;
             TimeSpan t = TimeSpan.Zero;
-            var d = Convert.ToDouble(Distancia.Text);
-            var v = Convert.ToDouble(Velocidad.Text);
+            double d, v;
+            try
+            {
+                if (Salida.Text.Substring(2, 1) != ":" || Salida.Text.Substring(5, 1) != ":")
+                {
+                    MensajeError();
+                    Salida.Focus();
+                    return;
+                }
+
+                if (Llegada.Text.Substring(2, 1) != ":" || Llegada.Text.Substring(5, 1) != ":")
+                {
+                    MensajeError();
+                    Llegada.Focus();
+                    return;
+                }
+
+                s = TimeSpan.Parse(Salida.Text);
+                l = TimeSpan.Parse(Llegada.Text);
+                d = Convert.ToDouble(Distancia.Text.Replace(",", "."));
+                v = Convert.ToDouble(Velocidad.Text.Replace(",", "."));
+            }
+            catch
+            {
+                MensajeError();
+                return;
+            }
 
 
             // When all four fields already hold values, arrival is cleared so the calculation
@@ -267,6 +276,15 @@ namespace AppDramevex
             // speed.
             if (s > TimeSpan.Zero && l > TimeSpan.Zero && d > 0 && v > 0)
             { l = TimeSpan.Zero; }
+
+            // An arrival earlier than the start is an error: nothing is worked out.
+            if (l > TimeSpan.Zero && s > l)
+            {
+                c_Err = 1;
+                MensajeError();
+                Salida.Focus();
+                return;
+            }
 
             t = l - s;
 

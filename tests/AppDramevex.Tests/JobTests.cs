@@ -145,7 +145,7 @@ namespace AppDramevex.Tests
         [InlineData("093000", "113000", "", "20", "Distancia", "40.000")]
         [InlineData("093000", "", "40", "20", "Llegada", "11:30:00")]
         [InlineData("", "113000", "40", "20", "Salida", "09:30:00")]
-        [InlineData("093000", "120000", "40", "20", "Llegada", "11:30:00")]
+        [InlineData("120000", "100000", "40", "20", "Llegada", "14:00:00")]
         public void CalculaFillsTheMissingField(string salida, string llegada, string distancia, string velocidad, string field, string expected)
         {
             OpenCalculadora();
@@ -171,6 +171,45 @@ namespace AppDramevex.Tests
             Assert.Equal("11:30:00", Field("Llegada").Text);
             Assert.Equal("0", Field("Distancia").Text);
             Assert.Equal("0", Field("Velocidad").Text);
+        }
+
+        [Fact]
+        public void CalculaWithStartAfterArrivalShowsItsMessageAndWorksOutNothing()
+        {
+            OpenCalculadora();
+            Fill("Salida", "120000");
+            Fill("Llegada", "100000");
+            Fill("Distancia", "40");
+            host.Tap("Calcula");
+
+            Assert.Equal(new[] { "La hora de Salida no puede ser superior a la de Llegada" }, host.Alerts);
+            Assert.Equal("0", Field("Velocidad").Text);
+            Assert.Same(Field("Salida"), host.Focused);
+        }
+
+        [Theory]
+        [InlineData("09:30")]
+        [InlineData("09:75:00")]
+        public void CalculaWithWrongTimeStillFocusedShowsTheGeneralMessage(string time)
+        {
+            OpenCalculadora();
+            Fill("Salida", time);
+            host.Tap("Calcula");
+
+            Assert.Equal(new[] { "Revise datos introducidos" }, host.Alerts);
+            Assert.Equal(time, Field("Salida").Text);
+        }
+
+        [Fact]
+        public void CalculaReadsTheCommaOfASpeedStillFocused()
+        {
+            OpenCalculadora();
+            Fill("Salida", "090000");
+            Fill("Distancia", "40,00");
+            host.Type("12,5");
+            host.Tap("Calcula");
+
+            Assert.Equal("12:12:00", Field("Llegada").Text);
         }
 
         void FillAllAndFocusSalida()
