@@ -142,9 +142,9 @@ namespace AppDramevex.Host
         void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs request)
         {
             var view = (VisualElement)sender;
-            if (!Views(shown).Contains(view)) { return; }
+            if (!request.Focus || !Views(shown).Contains(view)) { return; }
             request.Result = true;
-            mainLoop.Enqueue(() => MoveFocus(request.Focus ? view : focused == view ? null : focused));
+            mainLoop.Enqueue(() => MoveFocus(view));
         }
 
         void MoveFocus(VisualElement view)
