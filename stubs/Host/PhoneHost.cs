@@ -125,11 +125,12 @@ namespace AppDramevex.Host
             shown = page;
             if (shownPages.Add(page))
             {
-                foreach (var view in Views(page)) { view.FocusChangeRequested += OnFocusChangeRequested; }
-                // As on Android, a text that the app sets puts the cursor at its end in the focused
-                // Entry and at its start in any other; a keystroke then moves it on.
-                foreach (var entry in Views(page).OfType<Entry>())
+                foreach (var view in Views(page))
                 {
+                    view.FocusChangeRequested += OnFocusChangeRequested;
+                    if (!(view is Entry entry)) { continue; }
+                    // As on Android, a text that the app sets puts the cursor at its end in the focused
+                    // Entry and at its start in any other; a keystroke then moves it on.
                     entry.TextChanged += (sender, e) => {
                         entry.CursorPosition = entry == focused ? entry.Text.Length : 0;
                         entry.SelectionLength = 0;
