@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -155,7 +156,7 @@ namespace AppDramevex
                     if (Distancia.Text.Length == 0)
                     { Distancia.Text = "0,000"; }
 
-                    var md = (Convert.ToDouble(test1));
+                    var md = (Convert.ToDouble(test1, CultureInfo.InvariantCulture));
                     // Re-displays the value with three decimals, for example 12.5 becomes 12.500
                     // in the current culture's format.
                     Distancia.Text = md.ToString("0.000");
@@ -174,7 +175,7 @@ namespace AppDramevex
                     if (Velocidad.Text.Length == 0)
                     { Velocidad.Text = "0,000"; }
 
-                    var cd = Convert.ToDouble(Velocidad.Text.Replace(",","."));
+                    var cd = Convert.ToDouble(Velocidad.Text.Replace(",","."), CultureInfo.InvariantCulture);
                     Velocidad.Text = cd.ToString("0.000");
                     Velocidad.Text = cd.ToString("0.000");
                 }
@@ -261,8 +262,8 @@ namespace AppDramevex
 
                 s = TimeSpan.Parse(Salida.Text);
                 l = TimeSpan.Parse(Llegada.Text);
-                d = Convert.ToDouble(Distancia.Text.Replace(",", "."));
-                v = Convert.ToDouble(Velocidad.Text.Replace(",", "."));
+                d = Convert.ToDouble(Distancia.Text.Replace(",", "."), CultureInfo.InvariantCulture);
+                v = Convert.ToDouble(Velocidad.Text.Replace(",", "."), CultureInfo.InvariantCulture);
             }
             catch
             {

@@ -212,6 +212,20 @@ namespace AppDramevex.Tests
             Assert.Equal("12:12:00", Field("Llegada").Text);
         }
 
+        [Fact]
+        public void CalculaReadsDecimalCommasInACommaCulture()
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+            OpenCalculadora();
+            Fill("Salida", "090000");
+            Fill("Distancia", "40,00");
+            host.Type("12,5");
+            host.Tap("Salida");
+            host.Tap("Calcula");
+
+            Assert.Equal(new[] { "40,000", "12,500", "12:12:00" }, new[] { Field("Distancia").Text, Field("Velocidad").Text, Field("Llegada").Text });
+        }
+
         void FillAllAndFocusSalida()
         {
             OpenCalculadora();
