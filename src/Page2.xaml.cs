@@ -107,7 +107,7 @@ namespace AppDramevex
                     {
                         // Parsing is done only to validate; if it throws, the catch reports the
                         // error.
-                        var test = TimeSpan.Parse(Salida.Text);
+                        var test = TimeSpan.ParseExact(Salida.Text, @"hh\:mm\:ss", CultureInfo.InvariantCulture);
                     }
                 }
                 catch
@@ -134,7 +134,7 @@ namespace AppDramevex
                     }
                     else
                     {
-                        var test = TimeSpan.Parse(Llegada.Text);
+                        var test = TimeSpan.ParseExact(Llegada.Text, @"hh\:mm\:ss", CultureInfo.InvariantCulture);
                     }
                 }
                 catch
@@ -260,8 +260,8 @@ namespace AppDramevex
                     return;
                 }
 
-                s = TimeSpan.Parse(Salida.Text);
-                l = TimeSpan.Parse(Llegada.Text);
+                s = TimeSpan.ParseExact(Salida.Text, @"hh\:mm\:ss", CultureInfo.InvariantCulture);
+                l = TimeSpan.ParseExact(Llegada.Text, @"hh\:mm\:ss", CultureInfo.InvariantCulture);
                 d = Convert.ToDouble(Distancia.Text.Replace(",", "."), CultureInfo.InvariantCulture);
                 v = Convert.ToDouble(Velocidad.Text.Replace(",", "."), CultureInfo.InvariantCulture);
             }

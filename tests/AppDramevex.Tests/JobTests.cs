@@ -109,6 +109,7 @@ namespace AppDramevex.Tests
         [Theory]
         [InlineData("0930")]
         [InlineData("09:75:00")]
+        [InlineData("25:00:00")]
         public void WrongTimeShowsAlertAndTakesFocusBack(string time)
         {
             OpenCalculadora();
@@ -190,6 +191,7 @@ namespace AppDramevex.Tests
         [Theory]
         [InlineData("09:30")]
         [InlineData("09:75:00")]
+        [InlineData("25:00:00")]
         public void CalculaWithWrongTimeStillFocusedShowsTheGeneralMessage(string time)
         {
             OpenCalculadora();
