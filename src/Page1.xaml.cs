@@ -1,17 +1,20 @@
-namespace AppDramevex {
-    
-    
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class Page1 : global::Xamarin.Forms.ContentPage {
-        
-        public Page1(string n) {
-            this.InitializeComponent();
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace AppDramevex
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Page1 : ContentPage
+    {
+        public Page1(string dorsal)
+        {
+            InitializeComponent();
             // InitializeComponent must run first: it creates the DorsalPag1 label from the XAML,
             // so setting its text before this call would fail.
-            DorsalPag1.Text = n;
+            DorsalPag1.Text = dorsal;
             // A null bib throws here. Lengths 1 to 3 move left by 7 per character; four or more
             // keep the XAML offset of 45.
-            switch (n.Length)
+            switch (dorsal.Length)
             {
                 case 1:
                     DorsalPag1.TranslationX = 47;
