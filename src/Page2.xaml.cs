@@ -107,7 +107,7 @@ namespace AppDramevex
                     {
                         // Parsing is done only to validate; if it throws, the catch reports the
                         // error.
-                        var test = TimeSpan.ParseExact(Salida.Text, @"hh\:mm\:ss", CultureInfo.InvariantCulture);
+                        TimeSpan.ParseExact(Salida.Text, @"hh\:mm\:ss", CultureInfo.InvariantCulture);
                     }
                 }
                 catch
@@ -134,7 +134,7 @@ namespace AppDramevex
                     }
                     else
                     {
-                        var test = TimeSpan.ParseExact(Llegada.Text, @"hh\:mm\:ss", CultureInfo.InvariantCulture);
+                        TimeSpan.ParseExact(Llegada.Text, @"hh\:mm\:ss", CultureInfo.InvariantCulture);
                     }
                 }
                 catch
@@ -151,15 +151,10 @@ namespace AppDramevex
                     if (Distancia.Text.Length == 0)
                     { Distancia.Text = "0,000"; }
 
-                    var test1 = Distancia.Text.Replace(",",".");
-
-                    if (Distancia.Text.Length == 0)
-                    { Distancia.Text = "0,000"; }
-
-                    var md = (Convert.ToDouble(test1, CultureInfo.InvariantCulture));
+                    var km = Convert.ToDouble(Distancia.Text.Replace(",","."), CultureInfo.InvariantCulture);
                     // Re-displays the value with three decimals, for example 12.5 becomes 12.500
                     // in the current culture's format.
-                    Distancia.Text = md.ToString("0.000");
+                    Distancia.Text = km.ToString("0.000");
                 }
                 catch
                 {
@@ -175,9 +170,8 @@ namespace AppDramevex
                     if (Velocidad.Text.Length == 0)
                     { Velocidad.Text = "0,000"; }
 
-                    var cd = Convert.ToDouble(Velocidad.Text.Replace(",","."), CultureInfo.InvariantCulture);
-                    Velocidad.Text = cd.ToString("0.000");
-                    Velocidad.Text = cd.ToString("0.000");
+                    var kmh = Convert.ToDouble(Velocidad.Text.Replace(",","."), CultureInfo.InvariantCulture);
+                    Velocidad.Text = kmh.ToString("0.000");
                 }
                 catch
                 {
